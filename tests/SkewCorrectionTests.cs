@@ -1,0 +1,117 @@
+using System;
+using System.Drawing;
+using SkewCorrectionNS;
+using Xunit;
+
+public class SkewCorrectionTests
+{
+    //green value that does not repeat along y within a shift of 70
+    static int Green(int x, int y) => (y * y * 7 + y * 13 + x * 5) & 255;
+
+    static Bitmap Pattern(int width, int height)
+    {
+        var bmp = new Bitmap(width, height);
+        for (int x = 0; x < width; x++)
+            for (int y = 0; y < height; y++)
+                bmp.SetPixel(x, y, Color.FromArgb(0, Green(x, y), 0));
+        return bmp;
+    }
+
+    //a page of word-like strokes in lines and paragraphs, rotated by degrees about its centre
+    static Bitmap Page(int width, int height, float degrees)
+    {
+        var bmp = new Bitmap(width, height);
+        using (var g = Graphics.FromImage(bmp))
+        {
+            g.Clear(Color.White);
+            g.TranslateTransform(width / 2f, height / 2f);
+            g.RotateTransform(degrees);
+            g.TranslateTransform(-width / 2f, -height / 2f);
+            for (int line = 40, n = 0; line < height - 60; n++)
+            {
+                int h = 8 + n * 5 % 7;
+                for (int x = 40, k = 0; x < width - 40; k++)
+                {
+                    int w = 20 + (k * 37 + n * 11) % 50;
+                    g.FillRectangle(Brushes.Black, x, line, w, h);
+                    x += w + 5;
+                }
+                line += h + 10 + (n % 5 == 4 ? 20 : n * 3 % 5);
+            }
+        }
+        return bmp;
+    }
+
+    static double Degrees(double radians) => radians * 180 / Math.PI;
+
+    [Fact]
+    public void CompactKeepsGreenOfEachPixelAlongY()
+    {
+        using (var bmp = Pattern(100, 300))
+        {
+            var c = new Compact(bmp, 100);
+            Assert.Equal(new[] { 100, 300, 100, 300, 1f }, new[] { c.SourceWidth, c.SourceHeight, c.Width, c.Height, c.Scale });
+            Assert.Equal(100, c.Strips.Length);
+            for (int i = 0; i < 100; i++)
+                for (int j = 0; j < 300; j++)
+                    Assert.Equal(Green(i, j), c.Strips[i][j]);
+        }
+    }
+
+    [Fact]
+    public void VerticalCompactKeepsGreenOfEachPixelAlongX()
+    {
+        using (var bmp = Pattern(300, 100))
+        {
+            var c = new Compact(bmp, 100, true);
+            Assert.True(c.IsVertical);
+            Assert.Equal(new[] { 100, 300 }, new[] { c.Width, c.Height });
+            Assert.Equal(100, c.Strips.Length);
+            for (int i = 0; i < 100; i++)
+                for (int j = 0; j < 300; j++)
+                    Assert.Equal(Green(j, i), c.Strips[i][j]);
+        }
+    }
+
+    [Fact]
+    public void TallImageIsScaledToMaxHeight()
+    {
+        using (var bmp = new Bitmap(200, 1200))
+        {
+            var c = new Compact(bmp, 50);
+            Assert.Equal(0.5f, c.Scale);
+            Assert.Equal(Compact.MaxHeight, c.Height);
+            Assert.Equal(Compact.MaxHeight, c.Strips[49].Length);
+        }
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(3)]
+    public void FindsRotateAngleOfPage(float degrees)
+    {
+        using (var bmp = Page(800, 600, degrees))
+            Assert.InRange(Degrees(SkewCalculator.FindRotateAngle(new Compact(bmp, 100), 40, 50)), degrees - 0.5, degrees + 0.5);
+    }
+
+    //strips 50 and 51 hold strips 40 and 41 moved down by shift1 and shift2
+    [Theory]
+    [InlineData(4, 5, 4.5)]    //close shifts are averaged
+    [InlineData(10, 2, 2)]     //far apart, the smaller in size is taken
+    [InlineData(2, -10, 2)]
+    [InlineData(-3, 3, 3)]     //on a tie in size, shift2
+    public void ChoosesShiftOfTwoStripPairs(int shift1, int shift2, double shift)
+    {
+        using (var bmp = new Bitmap(100, 300))
+        {
+            for (int y = 0; y < 300; y++)
+            {
+                bmp.SetPixel(40, y, Color.FromArgb(0, Green(0, y), 0));
+                bmp.SetPixel(41, y, Color.FromArgb(0, Green(0, y), 0));
+                bmp.SetPixel(50, y, Color.FromArgb(0, Green(0, y - shift1), 0));
+                bmp.SetPixel(51, y, Color.FromArgb(0, Green(0, y - shift2), 0));
+            }
+            Assert.Equal(Math.Atan2(shift, 10), SkewCalculator.FindRotateAngle(new Compact(bmp, 100), 40, 50), 9);
+        }
+    }
+}
