@@ -29,7 +29,7 @@ namespace SkewCorrectionNS
                  shift = (shift1 + shift2) / 2.0;
 
             //calculation of rotate angle, including scale - shift depends on document scale
-            return Math.Atan2(shift / compact.Scale, (stripX2 - stripX1) * compact.SourceWidth / compact.Width);
+            return Math.Atan2(shift / compact.Scale, (stripX2 - stripX1) * (compact.IsVertical ? compact.SourceHeight : compact.SourceWidth) / compact.Width);
         }
 
         //To find relative shift we try to check all required shifts between startShift and endShift

@@ -17,8 +17,8 @@ public class SkewCorrectionTests
         return bmp;
     }
 
-    //a page of word-like strokes in lines and paragraphs, rotated by degrees about its centre
-    static Bitmap Page(int width, int height, float degrees)
+    //a page of word-like strokes in lines and paragraphs, rotated by degrees about its centre; vert draws the lines down the page
+    static Bitmap Page(int width, int height, float degrees, bool vert = false)
     {
         var bmp = new Bitmap(width, height);
         using (var g = Graphics.FromImage(bmp))
@@ -27,13 +27,14 @@ public class SkewCorrectionTests
             g.TranslateTransform(width / 2f, height / 2f);
             g.RotateTransform(degrees);
             g.TranslateTransform(-width / 2f, -height / 2f);
-            for (int line = 40, n = 0; line < height - 60; n++)
+            int across = vert ? height : width, along = vert ? width : height;
+            for (int line = 40, n = 0; line < along - 60; n++)
             {
                 int h = 8 + n * 5 % 7;
-                for (int x = 40, k = 0; x < width - 40; k++)
+                for (int x = 40, k = 0; x < across - 40; k++)
                 {
                     int w = 20 + (k * 37 + n * 11) % 50;
-                    g.FillRectangle(Brushes.Black, x, line, w, h);
+                    g.FillRectangle(Brushes.Black, vert ? new Rectangle(line, x, h, w) : new Rectangle(x, line, w, h));
                     x += w + 5;
                 }
                 line += h + 10 + (n % 5 == 4 ? 20 : n * 3 % 5);
@@ -92,6 +93,13 @@ public class SkewCorrectionTests
     {
         using (var bmp = Page(800, 600, degrees))
             Assert.InRange(Degrees(SkewCalculator.FindRotateAngle(new Compact(bmp, 100), 40, 50)), degrees - 0.5, degrees + 0.5);
+    }
+
+    [Fact]
+    public void FindsRotateAngleOfVerticalCompactOfWidePage()
+    {
+        using (var bmp = Page(1200, 800, 3, true))
+            Assert.InRange(Math.Abs(Degrees(SkewCalculator.FindRotateAngle(new Compact(bmp, 100, true), 40, 50))), 2.5, 3.5);
     }
 
     //strips 50 and 51 hold strips 40 and 41 moved down by shift1 and shift2
