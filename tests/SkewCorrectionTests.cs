@@ -45,32 +45,21 @@ public class SkewCorrectionTests
 
     static double Degrees(double radians) => radians * 180 / Math.PI;
 
-    [Fact]
-    public void CompactKeepsGreenOfEachPixelAlongY()
+    //along Y strip i is column i of the drawing, along X it is row i
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CompactKeepsGreenOfEachDrawnPixel(bool vert)
     {
-        using (var bmp = Pattern(100, 300))
+        using (var bmp = Pattern(vert ? 300 : 100, vert ? 100 : 300))
         {
-            var c = new Compact(bmp, 100);
-            Assert.Equal(new[] { 100, 300, 100, 300, 1f }, new[] { c.SourceWidth, c.SourceHeight, c.Width, c.Height, c.Scale });
+            var c = new Compact(bmp, 100, vert);
+            Assert.Equal(vert, c.IsVertical);
+            Assert.Equal(new[] { bmp.Width, bmp.Height, 100, 300, 1f }, new[] { c.SourceWidth, c.SourceHeight, c.Width, c.Height, c.Scale });
             Assert.Equal(100, c.Strips.Length);
             for (int i = 0; i < 100; i++)
                 for (int j = 0; j < 300; j++)
-                    Assert.Equal(Green(i, j), c.Strips[i][j]);
-        }
-    }
-
-    [Fact]
-    public void VerticalCompactKeepsGreenOfEachPixelAlongX()
-    {
-        using (var bmp = Pattern(300, 100))
-        {
-            var c = new Compact(bmp, 100, true);
-            Assert.True(c.IsVertical);
-            Assert.Equal(new[] { 100, 300 }, new[] { c.Width, c.Height });
-            Assert.Equal(100, c.Strips.Length);
-            for (int i = 0; i < 100; i++)
-                for (int j = 0; j < 300; j++)
-                    Assert.Equal(Green(j, i), c.Strips[i][j]);
+                    Assert.Equal(vert ? Green(j, i) : Green(i, j), c.Strips[i][j]);
         }
     }
 
