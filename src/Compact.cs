@@ -47,7 +47,7 @@ namespace SkewCorrectionNS
             using (var bmp = new Bitmap(w, h))
             using (var graph = Graphics.FromImage(bmp))
             {
-                graph.InterpolationMode = InterpolationMode.Low;
+                graph.InterpolationMode = InterpolationMode.HighQualityBilinear;
 
                 graph.DrawImage(img, 
                     0, 0, 

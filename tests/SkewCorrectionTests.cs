@@ -63,6 +63,21 @@ public class SkewCorrectionTests
         }
     }
 
+    //an 800 wide image with every fourth column black, squeezed into 100 strips: each strip is 3/4 white
+    [Fact]
+    public void CompactAveragesEachBandOfColumns()
+    {
+        using (var bmp = new Bitmap(800, 20))
+        {
+            for (int x = 0; x < 800; x++)
+                for (int y = 0; y < 20; y++)
+                    bmp.SetPixel(x, y, x % 4 == 0 ? Color.Black : Color.White);
+            var c = new Compact(bmp, 100);
+            for (int i = 0; i < 100; i++)
+                Assert.InRange(c.Strips[i][10], 180, 200);
+        }
+    }
+
     [Fact]
     public void TallImageIsScaledToMaxHeight()
     {
